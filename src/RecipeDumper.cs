@@ -5,7 +5,7 @@ namespace TheRavensCall
 {
     /// <summary>
     /// Dumps all Valheim crafting recipes.
-    /// Emits English name, prefab name, recipe key, category, amount, station and ingredients.
+    /// Emits English name, slug, recipe key, category, amount, station and ingredients.
     /// </summary>
     internal static class RecipeDumper
     {
@@ -26,7 +26,7 @@ namespace TheRavensCall
                 ItemDrop.ItemData.SharedData shared = recipe.m_item.m_itemData.m_shared;
                 string name      = Companion.Esc(Companion.Loc(shared.m_name));
                 // The slug is the raw name token, while the name field is its localized text.
-                string prefab    = Companion.Esc(shared.m_name);
+                string slug      = Companion.Esc(shared.m_name);
                 string recipeKey = Companion.Esc(recipe.name);
                 string category  = shared.m_itemType.ToString();
                 int    amount     = recipe.m_amount;
@@ -49,7 +49,7 @@ namespace TheRavensCall
                 ingredients.Append("]");
 
                 // The ingredients text is already a JSON array, so it goes in unquoted.
-                sb.Append($"{{\"slug\":\"{prefab}\",\"recipe_key\":\"{recipeKey}\",\"name\":\"{name}\"," +
+                sb.Append($"{{\"slug\":\"{slug}\",\"recipe_key\":\"{recipeKey}\",\"name\":\"{name}\"," +
                           $"\"category\":\"{category}\",\"amount\":{amount}," +
                           $"\"station\":\"{station}\",\"ingredients\":{ingredients}}},");
             }
